@@ -1,0 +1,3 @@
+namespace Assets.Sripts {
+	public enum Direction { Left, Up, Down, Right }
+}

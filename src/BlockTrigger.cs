@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class BlockTrigger : MonoBehaviour {
+
+
+	void Start() {
+
+	}
+
+	void Update() {
+
+	}
+}

@@ -1,0 +1,5 @@
+public static class Common {
+
+	public static int PlayersCount = 1;
+
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public abstract class Entity : MonoBehaviour {
+	public int GroupId;
+	public abstract void OnHit();
+}
