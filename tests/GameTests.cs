@@ -52,8 +52,10 @@ public class GameTests {
 	[Fact]
 	public void SnowballBreaksTheBlockItHitsAndOnlyIt() {
 		Start();
+		var block = Blocks[10, 0];
 		var output = Output();
 		Throw("Horizontal", 1f);
+		Assert.False(block.activeSelf);
 		Assert.Null(Blocks[10, 0]);
 		Assert.NotNull(Blocks[10, 1]);
 		Assert.Equal(109, Blocks.Cast<GameObject>().Count(a => a != null));
