@@ -232,9 +232,9 @@ namespace UnityEngine {
 		}
 
 		static void Physics() {
-			var boxes = Objects.Where(a => a.activeInHierarchy).Select(a => a.GetComponent<BoxCollider2D>()).Where(a => a != null).ToList();
-			var bodies = boxes.Where(a => a.GetComponent<Rigidbody2D>() != null).ToList();
-			foreach (var body in Objects.Where(a => a.activeInHierarchy).Select(a => a.GetComponent<Rigidbody2D>()).Where(a => a != null).ToList()) {
+			var active = Objects.Where(a => a.activeInHierarchy).ToList();
+			var boxes = active.Select(a => a.GetComponent<BoxCollider2D>()).Where(a => a != null).ToList();
+			foreach (var body in active.Select(a => a.GetComponent<Rigidbody2D>()).Where(a => a != null)) {
 				var box = body.GetComponent<BoxCollider2D>();
 				var from = body.transform.position;
 				var to = new Vector3(from.x + body.velocity.x * Time.deltaTime, from.y + body.velocity.y * Time.deltaTime, from.z);
@@ -242,6 +242,7 @@ namespace UnityEngine {
 				if (box != null && !box.isTrigger && boxes.Any(a => a != box && !a.isTrigger && Overlap(box, a) && !Overlap(box, a, from - to)))
 					body.transform.position = from;
 			}
+			var bodies = boxes.Where(a => a.GetComponent<Rigidbody2D>() != null).ToList();
 			var touching = new List<(BoxCollider2D, BoxCollider2D)>();
 			foreach (var a in bodies)
 				foreach (var b in boxes)
