@@ -159,7 +159,7 @@ public class SceneController : MonoBehaviour {
 
 	public void LoseGame() {
 		_sound.PlayBaseDestroy();
-		var loseObj = Instantiate(Resources.Load<GameObject>("Prefabs/Lose"));
+		Instantiate(Resources.Load<GameObject>("Prefabs/Lose"));
 		foreach(var player in Players) {
 			player.Character.gameObject.GetComponent<CharacterController>().DisableControl = true;
 		}
@@ -170,7 +170,7 @@ public class SceneController : MonoBehaviour {
 		if (_gameWon)
 			return;
 		_gameWon = true;
-		var loseObj = Instantiate(Resources.Load<GameObject>("Prefabs/Win"));
+		Instantiate(Resources.Load<GameObject>("Prefabs/Win"));
 		StartCoroutine(ReturnToMainMenu());
 	}
 
